@@ -10,6 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Text;
 using BaseClass;
 using BaseClass.Data;
+using Common;
 
 public partial class Common_UserControls_accrodionMenu : System.Web.UI.UserControl
 {

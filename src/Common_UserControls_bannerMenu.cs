@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Text;
 using BaseClass;
 using BaseClass.Data;
+using Common;
 
 public partial class Common_UserControls_bannerMenu : System.Web.UI.UserControl
 {

@@ -8,6 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.Profile;
 using BaseClass.Data;
+using Common;
 
 
 public partial class Common_UserControls_ddlDept : System.Web.UI.UserControl

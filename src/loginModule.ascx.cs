@@ -9,9 +9,6 @@ using System.Web.UI.HtmlControls;
 using Common;
 
 using System.ServiceProcess;
-using BaseClass.Net;
-using BaseClass.Reflection;
-using BaseClass.DynamicSQL;
 
 using System.Text;
 

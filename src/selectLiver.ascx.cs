@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using BaseClass.Data;
+using Common;
 
 public partial class Common_UserControls_selectLiver : System.Web.UI.UserControl
 {
