@@ -159,8 +159,9 @@ public partial class Common_UserControls_accrodionMenu : System.Web.UI.UserContr
         }
         catch (Exception ex)
         {
-            // Any error becomes null, and Page_Load then shows a "發生錯誤" panel whose text is the
-            // empty _sError.
+            // Any error becomes null, and Page_Load then shows a "發生錯誤" panel whose text is
+            // _sError, the message of the error.
+            _sError = ex.Message;
             return null;
         }
         finally
@@ -213,10 +214,14 @@ public partial class Common_UserControls_accrodionMenu : System.Web.UI.UserContr
                 if (DB.Exception != null)
                     throw new Exception(DB.Exception.Message);
             }
+            // A self-parented root comes back as its own child; it is left out so the tree ends.
+            foreach (DataRow drSelf in dt.Select("[PGM_ID] = '" + sRoot.Replace("'", "''") + "'"))
+                dt.Rows.Remove(drSelf);
             return dt;
         }
         catch (Exception ex)
         {
+            _sError = ex.Message;
             return null;
         }
         finally
@@ -273,8 +278,7 @@ public partial class Common_UserControls_accrodionMenu : System.Web.UI.UserContr
                 anchorTemp.HRef = ProjSettings.ResoveURL(drow[i]["PGM_URL"].ToString(), Page);
                 anchorTemp.Target = drow[i]["PGM_OPEN"].ToString() == "1" ? "_blank" : "_top";
                 _li.Controls.Add(anchorTemp);
-                // This runs one query per node. A row whose PGM_ID equals its PGM_PARENT would
-                // recurse without end.
+                // This runs one query per node.
                 GetRecursiveChild(drow[i]["PGM_ID"].ToString(), _li, GetTreeTable(drow[i]["PGM_ID"].ToString()));
                 _ul.Controls.Add(_li);
 

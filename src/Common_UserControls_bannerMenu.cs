@@ -210,7 +210,8 @@ public partial class Common_UserControls_bannerMenu : System.Web.UI.UserControl
         catch (Exception ex)
         {
             // Any error becomes null. The caller then renders a single item labelled with _sError,
-            // which is always the empty string here.
+            // the message of the error.
+            _sError = ex.Message;
             return null;
         }
         finally
@@ -277,10 +278,14 @@ public partial class Common_UserControls_bannerMenu : System.Web.UI.UserControl
                 if (DB.Exception != null)
                     throw new Exception(DB.Exception.Message);
             }
+            // A self-parented root comes back as its own child; it is left out so the tree ends.
+            foreach (DataRow drSelf in dt.Select("[PGM_ID] = '" + sRoot.Replace("'", "''") + "'"))
+                dt.Rows.Remove(drSelf);
             return dt;
         }
         catch (Exception ex)
         {
+            _sError = ex.Message;
             return null;
         }
         finally
@@ -331,8 +336,7 @@ public partial class Common_UserControls_bannerMenu : System.Web.UI.UserControl
                 anchorTemp.Target = drow[i]["PGM_OPEN"].ToString() == "1" ? "_blank" : "_top";
                 _li.Controls.Add(anchorTemp);
                 // This issues one query per node, so the number of database round trips grows with
-                // the size of the menu. A row whose PGM_ID equals its own PGM_PARENT would recurse
-                // without end.
+                // the size of the menu.
                 GetRecursiveChild(drow[i]["PGM_ID"].ToString(), _li, GetTreeTable(drow[i]["PGM_ID"].ToString()));
                 _ul.Controls.Add(_li);
 
