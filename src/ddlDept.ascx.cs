@@ -16,7 +16,7 @@ public partial class Common_UserControls_ddlDept : System.Web.UI.UserControl
     private bool _bFirstEmptyItem = true;
     private string _sSelect;
     private bool _bEnable = true;
-    private string _cName;
+    private string _cName = "";
     private bool _bChkEmpty;
 
     public bool FirstEmptyItem
@@ -97,8 +97,11 @@ public partial class Common_UserControls_ddlDept : System.Web.UI.UserControl
                 ddlControl.DataTextField = "text";
             }
 
-            // Before DataBind this loop sees only hand-added items, so a preset value is matched
-            // only when FirstEmptyItem is true.
+            ddlControl.Enabled = _bEnable;
+            ddlControl.DataBind();
+
+            // After DataBind this loop sees the items of either branch, so a preset value is
+            // matched whether or not FirstEmptyItem is true.
             for (int i = 0; i < ddlControl.Items.Count; i++)
             {
                 if (ddlControl.Items[i].Value == _sSelect)
@@ -108,10 +111,6 @@ public partial class Common_UserControls_ddlDept : System.Web.UI.UserControl
                 }
             }
 
-            ddlControl.Enabled = _bEnable;
-            ddlControl.DataBind();
-
-            // A null _cName also passes this test, which writes the attribute with a null value.
             if (_cName != "")
             {
                 ddlControl.Attributes["cName"] = _cName;
