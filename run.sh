@@ -59,6 +59,7 @@ stop() {
     if [ "$STARTED_PG" = yes ]; then pg_ctlcluster "$PG_VERSION" "$PG_CLUSTER" stop; fi
 }
 trap stop EXIT
+trap "exit 1" INT TERM
 fastcgi-mono-server4 /applications=/erp:"$ROOT/site" /socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN/fastcgi.log" 2>&1 &
 nginx -c "$RUN/nginx.conf" -g 'daemon off;' &
 for _ in $(seq 120); do
