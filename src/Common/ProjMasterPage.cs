@@ -14,11 +14,12 @@ namespace Common
 
         protected override void OnLoad(EventArgs e)
         {
-            UserInfo user = UserInfo.GetCurrent();
-            bannerMenu1.sID = GetLoginUser();
-            bannerMenu1.sGroup = user.GroupId;
-            accrodionMenu1.sID = GetLoginUser();
-            accrodionMenu1.sGroup = user.GroupId;
+            string sID = GetLoginUser();
+            string sGroup = UserInfo.GetCurrent().GroupId;
+            bannerMenu1.sID = sID;
+            bannerMenu1.sGroup = sGroup;
+            accrodionMenu1.sID = sID;
+            accrodionMenu1.sGroup = sGroup;
             base.OnLoad(e);
         }
 
