@@ -14,10 +14,10 @@
         <div id="divMsg" style="color:red"></div>
     </form>
     <script>
-        // 呼叫 loginModule 檢查帳號密碼；true_驗證碼_系統 時轉至 loginModule 完成登入
+        // 呼叫 loginModule 檢查帳號密碼 (密碼以 POST 傳送)；true_驗證碼_系統 時轉至 loginModule 完成登入
         function checkLogin() {
             var id = $('#txtid').val(), select = $('#ddlSystype').val() || '';
-            $.get('Common/UserControls/loginModule.aspx', { txtid: id, txtpwd: $('#txtpwd').val(), select: select }, function (data) {
+            $.post('Common/UserControls/loginModule.aspx?' + $.param({ txtid: id, select: select }), { txtpwd: $('#txtpwd').val() }, function (data) {
                 if (data.indexOf('changePWD,') == 0) {
                     location.href = data.substring('changePWD,'.length);
                 } else if (data.indexOf('<select') == 0) {

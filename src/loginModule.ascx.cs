@@ -24,7 +24,7 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
     private void GetRequestValue()
     {
         m_KeyId = this.GetQueryString<string>("txtid", "", false);
-        m_KeyPwd = this.GetQueryString<string>("txtpwd", "", false);
+        m_KeyPwd = Request.Form["txtpwd"] ?? "";   //密碼只由 POST 內容傳入，不放在網址
         m_KeySelect = this.GetQueryString<string>("select", "", false);
         m_KeyCode = this.GetQueryString<string>("code", "", false);
         m_KeyFrom = this.GetQueryString<string>("from", "", true);

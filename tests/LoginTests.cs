@@ -16,6 +16,12 @@ public class LoginTests
     }
 
     [Fact]
+    public async Task CheckTakesNoPasswordFromTheAddress()
+    {
+        Assert.DoesNotContain("true_", await new Site().Text("Common/UserControls/loginModule.aspx?txtid=nurse01&txtpwd=care01"));
+    }
+
+    [Fact]
     public async Task CheckSendsAUserWhoseIdIsThePasswordToChangeIt()
     {
         string[] answer = (await new Site().Check("staff03", "staff03")).Split("?url=");

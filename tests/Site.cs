@@ -25,8 +25,13 @@ public sealed class Site
     }
 
     /// <summary>The login check's answer.</summary>
-    public Task<string> Check(string id, string password, string select = "") =>
-        Text($"Common/UserControls/loginModule.aspx?txtid={id}&txtpwd={password}&select={select}");
+    public async Task<string> Check(string id, string password, string select = "")
+    {
+        HttpResponseMessage response = await _client.PostAsync($"Common/UserControls/loginModule.aspx?txtid={id}&select={select}",
+            new FormUrlEncodedContent(new Dictionary<string, string> { ["txtpwd"] = password }));
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        return await response.Content.ReadAsStringAsync();
+    }
 
     /// <summary>The completion request for a code, as Login.aspx sends it.</summary>
     public Task<HttpResponseMessage> Complete(string id, string code, string from, string select) =>
