@@ -59,7 +59,7 @@ public partial class Common_UserControls_selectFiles : System.Web.UI.UserControl
         get { return _mode; }
         set { _mode = value; }
     }
-    private string _sSelectType, _sValue, _sSpecialID,m_KeyLOGINNAME;
+    private string _sSelectType = "", _sValue, _sSpecialID,m_KeyLOGINNAME;
     private SelectMode _mode;
     #endregion
 
