@@ -66,7 +66,6 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
     {
         string strOKMsg = "";
 
-        var page = this.Page as Common.ProjBasePage;
         string sCheck = SignOn(BaseClass.Text.SecureText(userId), BaseClass.Text.SecureText(password));
         switch (sCheck)
         {
@@ -75,9 +74,9 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
                 if (strOKMsg == "" && userId.ToUpper() == password.ToUpper())
                 {
                     //帳號一樣，轉至變更密碼
-                    string surl = @Common.ProjSettings.ResoveURL(String.Format("Modules/Main/ShowModalDialog.aspx?url={0}",
-                        page.UrlEncode(Common.ProjSettings.ResoveURL(String.Format("Modules/Main/dw/ChangePwd.aspx?st_no={0}",
-                        page.UrlEncode(BaseClass.Text.SecureText(userId))), this.Page))), this.Page);
+                    string surl = Common.ProjSettings.ResoveURL(String.Format("Modules/Main/ShowModalDialog.aspx?url={0}",
+                        this.UrlEncode(Common.ProjSettings.ResoveURL(String.Format("Modules/Main/dw/ChangePwd.aspx?st_no={0}",
+                        this.UrlEncode(BaseClass.Text.SecureText(userId))), this.Page))), this.Page);
                     strOKMsg += "changePWD," + surl;
                 }
                 if (strOKMsg == "" && Common.UserInfo.GetCurrent().login_SysType.Contains(',') && sSelect == "")
@@ -132,7 +131,6 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
     /// <returns>true 成功 / break 失敗</returns>
     private string SignOn(string userId, string password)
     {
-        var page = this.Page as Common.ProjBasePage;
         try
         {
             BaseClass.Data.DB dbOdbcDB = BaseClass.Data.DB.CreateDB(Common.ProjSettings.GetOdbcConnSettings(Common.ProjSettings.DsnKinds.N_Debas));
@@ -146,7 +144,7 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
             sql += " from SYS_USERBASE";
             sql += " where UB_USERID collate Chinese_Taiwan_Stroke_CS_AS=? ";
             dbp = new BaseClass.Data.DBParams();
-            dbp.Add(new BaseClass.Data.DBParam("@UR_ID", userId));
+            dbp.Add(new BaseClass.Data.DBParam("@UB_USERID", userId));
             
             if (!dbOdbcDB.Query(ref drCustom, sql, dbp.ToArray()))
             {
@@ -181,7 +179,7 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
         }
         catch (Exception ex)
         {
-            page.WriteErrorLog(ex);
+            this.WriteErrorLog(ex);
             return "break";
         }
     }
@@ -235,7 +233,6 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
     }
     private void doLogIn(string userId, string code, string url, string sSelect)
     {
-        var page = this.Page as Common.ProjBasePage;
         string sRedirect = "";
         string sSource = Request.Url.ToString();
         Uri target;
@@ -260,7 +257,7 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
         dbp.Add(new BaseClass.Data.DBParam("@CF_RADOM", code));
         if (!dbOdbcDB.Query(sql, dbp.ToArray()))
         {
-            Response.Redirect(ProjSettings.ResoveURL("Modules/Main/Error.aspx?msg=", this.Page) + page.UrlEncode("驗證失敗<br/>請重新登入系統"));
+            Response.Redirect(ProjSettings.ResoveURL("Modules/Main/Error.aspx?msg=", this.Page) + this.UrlEncode("驗證失敗<br/>請重新登入系統"));
         }
         sql = "";        
         sql += " delete from SYS_CONFIRM where CF_USERID=? ";        
@@ -278,7 +275,7 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
                 Response.Redirect(sRedirect);
                 break;
             case "break":
-                Response.Redirect(ProjSettings.ResoveURL("Modules/Main/Error.aspx?msg=",this.Page) + page.UrlEncode(sError));
+                Response.Redirect(ProjSettings.ResoveURL("Modules/Main/Error.aspx?msg=",this.Page) + this.UrlEncode(sError));
                 break;
             default:
                 break;
@@ -286,7 +283,6 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
     }
     private string SignOn(string userId)
     {
-        var page = this.Page as Common.ProjBasePage;
         try
         {
             BaseClass.Data.DBParams dbp;
@@ -317,7 +313,7 @@ public partial class Common_UserControls_loginModule : Common.ProjBasePage
         }
         catch (Exception ex)
         {
-            page.WriteErrorLog(ex);
+            this.WriteErrorLog(ex);
             return "break";
         }
     }
