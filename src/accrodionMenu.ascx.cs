@@ -34,16 +34,14 @@ public partial class Common_UserControls_accrodionMenu : System.Web.UI.UserContr
     protected void Page_Load(object sender, EventArgs e)
     {
         HtmlGenericControl h;
-        DataTable dt = new DataTable();
-        dt = GetRootTable();
+        DataTable dt = GetRootTable();
         if (dt != null)
         {
             if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    DataTable dtTree = new DataTable();
-                    dtTree = GetTreeTable(dr["PGM_ID"].ToString());
+                    DataTable dtTree = GetTreeTable(dr["PGM_ID"].ToString());
                     if (dtTree != null)
                     {
                         if (dtTree.Rows.Count > 0)

@@ -34,8 +34,7 @@ public partial class Common_UserControls_bannerMenu : System.Web.UI.UserControl
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        DataTable dt = new DataTable();
-        dt = GetRootTable();
+        DataTable dt = GetRootTable();
         HtmlGenericControl RootUl = new HtmlGenericControl();
         RootUl.TagName = "ul";
         RootUl.Attributes["class"] = "sf-menu sf-navbar";
@@ -48,8 +47,7 @@ public partial class Common_UserControls_bannerMenu : System.Web.UI.UserControl
                     HtmlGenericControl li = new HtmlGenericControl();
                     li.TagName = "li";
 
-                    DataTable dtTree = new DataTable();
-                    dtTree = GetTreeTable(dr["PGM_ID"].ToString());
+                    DataTable dtTree = GetTreeTable(dr["PGM_ID"].ToString());
                     if (dtTree != null)
                     {
                         if (dtTree.Rows.Count > 0)
@@ -118,14 +116,13 @@ public partial class Common_UserControls_bannerMenu : System.Web.UI.UserControl
 
         // The menu is built into the control tree during every Page_Load, including postbacks, so
         // it is recreated on each request.
-        HtmlTable table = tableBannerMenu;
         {
             HtmlTableRow tr = new HtmlTableRow();
             {
                 HtmlTableCell td = new HtmlTableCell();
                 td.Controls.Add(RootUl);
                 tr.Controls.Add(td);
-                table.Controls.Add(tr);
+                tableBannerMenu.Controls.Add(tr);
             }
         }
     }

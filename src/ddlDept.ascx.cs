@@ -82,8 +82,7 @@ public partial class Common_UserControls_ddlDept : System.Web.UI.UserControl
             if (_bFirstEmptyItem)
             {
                 ddlControl.Items.Add(new ListItem("", ""));
-                DataTable DT = new DataTable();
-                DT = GetDataSource();
+                DataTable DT = GetDataSource();
 
                 foreach (DataRow DR in DT.Rows)
                 {
